@@ -1,0 +1,8 @@
+namespace TelriNo
+{
+	using System.Windows;
+
+	public partial class App : Application
+	{
+	}
+}
