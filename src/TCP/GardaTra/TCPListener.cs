@@ -65,17 +65,18 @@ namespace TelriNo.TCP.GardaTra
 					// AcceptAsync.
 					e.AcceptSocket = null;
 				}
-			} while (socket.IsConnected().Result && !socket.AcceptAsync(e));
+			} while (IsConnected && !socket.AcceptAsync(e));
 		}
 
 		public void Disconnect()
 		{
 			IsConnected = false;
 
-            foreach (var client in _connectedClients)
-                client.Dispose();
-
+            var clients = _connectedClients.ToArray();
 			_connectedClients.Clear();
+
+            foreach (var client in clients)
+                client.Dispose();
 
 			_listener?.Close();
 			_listener?.Dispose();
