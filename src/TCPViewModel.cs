@@ -22,6 +22,7 @@ namespace TelriNo
             ComponentDispatcher.ThreadIdle += OnIdle;
 
             Networks = new ObservableCollection<NetworkItem>();
+            RefreshCommand = new Command(executeAction: RefreshCommandExecute);
 		}
 
         ~TCPViewModel()
@@ -46,7 +47,7 @@ namespace TelriNo
 
         public void RefreshCommandExecute(object param)
 		{
-
+            Networks = new ObservableCollection<NetworkItem>(LocalNetworks.Context.AvailableIP);
 		}
 
 		public ObservableCollection<NetworkItem> Networks

@@ -1,6 +1,6 @@
 namespace TelriNo.TCP
 {
-    using System.Collections.Generic;
+    using System.Collections.Concurrent;
     using System.Linq;
     using System.Net;
     using System.Threading.Tasks;
@@ -8,7 +8,7 @@ namespace TelriNo.TCP
 
     public class LocalNetworks
     {
-        public Dictionary<string, NetworkItem> NetworkItems { get; } = new Dictionary<string, NetworkItem>();
+        public ConcurrentDictionary<string, NetworkItem> NetworkItems { get; } = new ConcurrentDictionary<string, NetworkItem>();
 
         public LocalNetworks()
         {
