@@ -22,8 +22,11 @@ namespace TelriNo.Tests
             NetworkItem item = null;
             Assert.True(SpinWait.SpinUntil(() =>
             {
-                item = LocalNetworks.Context.AvailableIP.FirstOrDefault(x => x.NetworkIPAddress == address);
-                return item?.Client != null;
+                // A host is listed only once its client and listener exist.
+                var listed = LocalNetworks.Context.AvailableIP;
+                Assert.All(listed, x => Assert.NotNull(x.Client));
+                item = listed.FirstOrDefault(x => x.NetworkIPAddress == address);
+                return item != null;
             }, 30000));
             Assert.False(string.IsNullOrEmpty(item.Name));
             Assert.NotNull(item.Listener);

@@ -35,6 +35,8 @@ namespace TelriNo.TCP
 
 		public bool IsAvailable { get; private set; }
 
+		private bool _answered;
+
 		public IPAddress NetworkIP { get; private set; }
 
 		public IPHostEntry HostEntry { get; private set; }
@@ -105,9 +107,11 @@ namespace TelriNo.TCP
 
 			NetworkIP = addr;
 
-			// Listener and Client stay null until the lookup above has finished.
+			// Listener and Client stay null until the lookup above has finished, so an answering
+			// host is listed as available only after them.
 			Listener = TCPListener.Create(host: this);
 			Client = ClientSocket.Create(host: this);
+			IsAvailable = _answered;
 		}
 
 		private async Task<IPAddress> PingAsync(string ip)
@@ -123,7 +127,7 @@ namespace TelriNo.TCP
 
 						if (reply.Status == IPStatus.Success)
 						{
-							IsAvailable = true;
+							_answered = true;
 							NetworkIPAddress = networkIP.ToString();
 							HostEntry = await Dns.GetHostEntryAsync(networkIP);
 						}

@@ -33,8 +33,11 @@ namespace TelriNo.TCP.GardaTra
         public static TCPListener Create(NetworkItem host)
         {
             // One listener per NetworkItem; repeated Create calls return the same instance.
-            if (!SocketListener.TryGetValue(host, out TCPListener listner))
-                SocketListener[host] = listner = new TCPListener(host);
+            // Locked because the scan creates its items from several pool threads.
+            TCPListener listner;
+            lock (SocketListener)
+                if (!SocketListener.TryGetValue(host, out listner))
+                    SocketListener[host] = listner = new TCPListener(host);
 
             return listner;
         }
@@ -54,9 +57,14 @@ namespace TelriNo.TCP.GardaTra
 					if (IsConnected && e.AcceptSocket.AddressFamily == AddressFamily.InterNetwork)
 					{
                         //ConnectClient
-                        _connectedClients.Add(new ClientSocket(handler: e.AcceptSocket));
-						_connectedClients.Last().Connect(mesageReceived: _mesageReceived, socketClosed: ClientSocketClosed);
+                        lock (_connectedClients)
+                        {
+                            _connectedClients.Add(new ClientSocket(handler: e.AcceptSocket));
+                            _connectedClients.Last().Connect(mesageReceived: _mesageReceived, socketClosed: ClientSocketClosed);
+                        }
 					}
+					else
+						e.AcceptSocket.Close();
 				}
 				catch { }
 				finally
@@ -72,8 +80,12 @@ namespace TelriNo.TCP.GardaTra
 		{
 			IsConnected = false;
 
-            var clients = _connectedClients.ToArray();
-			_connectedClients.Clear();
+            ClientSocket[] clients;
+            lock (_connectedClients)
+            {
+                clients = _connectedClients.ToArray();
+                _connectedClients.Clear();
+            }
 
             foreach (var client in clients)
                 client.Dispose();
@@ -100,6 +112,7 @@ namespace TelriNo.TCP.GardaTra
 
         public void SendMessage(string message)
         {
+            lock (_connectedClients)
             foreach (var client in _connectedClients)
             {
                 client.Send(message: message);
@@ -108,6 +121,7 @@ namespace TelriNo.TCP.GardaTra
 
         private void ClientSocketClosed(ClientSocket sender)
         {
+            lock (_connectedClients)
             if (_connectedClients.Contains(sender))
             {
                 // Removed before Stop, so SendMessage no longer targets it.
