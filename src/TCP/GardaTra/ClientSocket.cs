@@ -21,7 +21,7 @@ namespace TelriNo.TCP.GardaTra
 		private ClientSocket(NetworkItem host)
 		{
 			Handler = new Socket(host.NetworkIP.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
-			LocalEndPoint = new IPEndPoint(host.NetworkIP, host.Port);
+			RemoteEndPoint = new IPEndPoint(host.NetworkIP, host.Port);
 		}
 
 		~ClientSocket()
@@ -59,12 +59,12 @@ namespace TelriNo.TCP.GardaTra
 		{
 			try
 			{
-				if (LocalEndPoint != null)
+				if (RemoteEndPoint != null)
 				{
 					if (Handler == null)
-						Handler = new Socket(LocalEndPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+						Handler = new Socket(RemoteEndPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
 
-					Handler.Connect(remoteEP: LocalEndPoint);
+					Handler.Connect(remoteEP: RemoteEndPoint);
 					Send(message: "Conected to " + Dns.GetHostName());
 				}
 
@@ -108,6 +108,6 @@ namespace TelriNo.TCP.GardaTra
 
 		private bool IsConnected { get; set; }
 
-		private IPEndPoint LocalEndPoint { get; set; }
+		private IPEndPoint RemoteEndPoint { get; set; }
 	}
 }
