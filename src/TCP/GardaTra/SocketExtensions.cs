@@ -44,8 +44,7 @@ namespace TelriNo.TCP.GardaTra
                 if (socket.Available > 0)
                 {
                     // One spare byte; Receive still returns only the count actually read.
-                    var counter = socket.Available + 1;
-                    var dataBuffer = new byte[counter];
+                    var dataBuffer = new byte[socket.Available + 1];
 
                     var messageSize = socket.Receive(dataBuffer);
                     message += Encoding.ASCII.GetString(dataBuffer, 0, messageSize);

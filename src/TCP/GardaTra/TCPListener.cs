@@ -132,7 +132,7 @@ namespace TelriNo.TCP.GardaTra
 
         private void StartListning(IPEndPoint localEndPoint)
 		{
-			using (var listener = _listener = new Socket(Host.NetworkIP.AddressFamily, SocketType.Stream, ProtocolType.Tcp))
+			using (_listener = new Socket(Host.NetworkIP.AddressFamily, SocketType.Stream, ProtocolType.Tcp))
 			{
                 _mesageReceived("listening");
 
